@@ -35,6 +35,8 @@ namespace MagicardPrinterUtility
                         {
                             // A failed Initialize surfaces as a CommonException carrying the
                             // return code, not as a null instance.
+                            // It is dropped so that the next call tries again.
+                            _MagicardPrinterInstance = null;
                             throw new CommonException(MagicardRes.INITFAILED, retB);
                         }
                     }
