@@ -28,7 +28,7 @@ namespace PrinterInterface
 
         public CommonReturnCode Initialize()
         {
-            // The library in this assembly's folder named for the process's bitness.
+            // Loads the library named for the process's bitness from this assembly's folder.
             string dllPath = Path.Combine(Path.GetDirectoryName(typeof(CMSPrinterDLL).Assembly.Location), Environment.Is64BitProcess ? _DLLName64Bit : _DLLName32Bit);
             if (!NativeLibrary.TryLoad(dllPath, out _dllHandle))
             {
