@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using CMSPrinterTypes;
 using HSUtils;
 using PrinterInterface;
@@ -178,12 +177,10 @@ namespace MagicardPrinterUtility
             // name is stripped.
             if (printerName.ToUpper().Contains("[CONTACTLESS]"))
             {
-                {
-                    string printerName1 = printerName.Substring(0, printerName.Length - 14);
-                    printerName1 = printerName1.Trim();
+                string printerName1 = printerName.Substring(0, printerName.Length - 14);
+                printerName1 = printerName1.Trim();
 
-                    return base.PrintAndEjectCard(printerName1, isSmartCardGood, imgDetailCont, prntStrCont1, prntStrCont2, prntStrCont3, logFilePath);
-                }
+                return base.PrintAndEjectCard(printerName1, isSmartCardGood, imgDetailCont, prntStrCont1, prntStrCont2, prntStrCont3, logFilePath);
             }
             else
                 return base.PrintAndEjectCard(printerName, isSmartCardGood, imgDetailCont, prntStrCont1, prntStrCont2, prntStrCont3, logFilePath);
