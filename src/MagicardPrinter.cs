@@ -112,12 +112,12 @@ namespace MagicardPrinterUtility
             {
                 // "[CONTACTLESS]" is 13 characters, so cutting 14 also drops the character before
                 // it. For example "Printer A [Contactless]" (23 chars) becomes "Printer A".
-                string printerName1 = printerName.Substring(0, printerName.Length - 14);
+                string barePrinterName = printerName.Substring(0, printerName.Length - 14);
                 // Trim removes any extra spaces left between the name and the marker.
-                printerName1 = printerName1.Trim();
+                barePrinterName = barePrinterName.Trim();
                 // A contactless name with no feed type given is fed with FRONT_AND_BACK; other
                 // names get the base default.
-                return base.FeedSmartCardToPrinter(printerName1, PrinterFeedType.FRONT_AND_BACK, logFilePath);
+                return base.FeedSmartCardToPrinter(barePrinterName, PrinterFeedType.FRONT_AND_BACK, logFilePath);
             }
             else
             {
@@ -130,9 +130,9 @@ namespace MagicardPrinterUtility
             // Same marker rule as above. The caller's feed type is passed on unchanged.
             if (printerName.ToUpper().Contains("[CONTACTLESS]"))
             {
-                string printerName1 = printerName.Substring(0, printerName.Length - 14);
-                printerName1 = printerName1.Trim();
-                return base.FeedSmartCardToPrinter(printerName1, feedType, logFilePath);
+                string barePrinterName = printerName.Substring(0, printerName.Length - 14);
+                barePrinterName = barePrinterName.Trim();
+                return base.FeedSmartCardToPrinter(barePrinterName, feedType, logFilePath);
             }
             else
             {
@@ -146,9 +146,9 @@ namespace MagicardPrinterUtility
             // way.
             if (printerName.ToUpper().Contains("[CONTACTLESS]"))
             {
-                string printerName1 = printerName.Substring(0, printerName.Length - 14);
-                printerName1 = printerName1.Trim();
-                return base.CheckPrinterStatus(printerName1, out status, logFilePath);
+                string barePrinterName = printerName.Substring(0, printerName.Length - 14);
+                barePrinterName = barePrinterName.Trim();
+                return base.CheckPrinterStatus(barePrinterName, out status, logFilePath);
             }
             else
             {
@@ -161,9 +161,9 @@ namespace MagicardPrinterUtility
             // Ejecting also uses the bare name, with the marker and its separator removed.
             if (printerName.ToUpper().Contains("[CONTACTLESS]"))
             {
-                string printerName1 = printerName.Substring(0, printerName.Length - 14);
-                printerName1 = printerName1.Trim();
-                return base.EjectCardFromPrinter(printerName1, logFilePath);
+                string barePrinterName = printerName.Substring(0, printerName.Length - 14);
+                barePrinterName = barePrinterName.Trim();
+                return base.EjectCardFromPrinter(barePrinterName, logFilePath);
             }
             else
             {
@@ -177,10 +177,10 @@ namespace MagicardPrinterUtility
             // name is stripped.
             if (printerName.ToUpper().Contains("[CONTACTLESS]"))
             {
-                string printerName1 = printerName.Substring(0, printerName.Length - 14);
-                printerName1 = printerName1.Trim();
+                string barePrinterName = printerName.Substring(0, printerName.Length - 14);
+                barePrinterName = barePrinterName.Trim();
 
-                return base.PrintAndEjectCard(printerName1, isSmartCardGood, imgDetailCont, prntStrCont1, prntStrCont2, prntStrCont3, logFilePath);
+                return base.PrintAndEjectCard(barePrinterName, isSmartCardGood, imgDetailCont, prntStrCont1, prntStrCont2, prntStrCont3, logFilePath);
             }
             else
                 return base.PrintAndEjectCard(printerName, isSmartCardGood, imgDetailCont, prntStrCont1, prntStrCont2, prntStrCont3, logFilePath);
